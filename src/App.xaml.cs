@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace GladiusII_Origin
+{
+    public partial class App : Application
+    {
+    }
+}
