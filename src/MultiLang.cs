@@ -38,7 +38,7 @@ namespace GladiusII_Origin
         {
             int iColumn = Array.IndexOf(m_strLanguageCodes, strLanguageCode);
             string[] strRow;
-            if (iColumn > 0 && m_texts.TryGetValue(strKey, out strRow) && iColumn < strRow.Length)
+            if (iColumn > 0 && m_texts.TryGetValue(strKey, out strRow))
             {
                 return strRow[iColumn];
             }
