@@ -319,14 +319,29 @@ namespace GladiusII_Origin
             catch (Exception ex)
             {
                 OutputDebugString("[GladiusII][Calibration][SaveChanged] Exception: " + ex.Message.ToString());
+                // A failed save hides the animation and is handed on, so Button_Click leaves Save enabled.
+                Animation.getInstance().HideAnimation();
+                throw;
             }
         }
 
         private void SetCalibrationThreadProc()
         {                    
-            // Type 1 is manual, so the surface code is sent as 255.
-            Protocol.getInstance().SetCalibration(1, 255, m_iDistance);
-            Protocol.getInstance().SaveProfile();
+            try
+            {
+                // Type 1 is manual, so the surface code is sent as 255.
+                Protocol.getInstance().SetCalibration(1, 255, m_iDistance);
+                Protocol.getInstance().SaveProfile();
+            }
+            catch (Exception ex)
+            {
+                OutputDebugString("[GladiusII][Calibration][SetCalibrationThreadProc] Exception: " + ex.Message.ToString());
+                // The save failed, so Save is enabled again for another try.
+                this.Dispatcher.BeginInvoke(new Action(delegate()
+                {
+                    BtnSave.IsEnabled = true;
+                }));
+            }
             // Thread closing...
             System.Threading.ThreadPool.QueueUserWorkItem(o => this.Dispatcher.BeginInvoke(new Action(delegate()
             {
