@@ -245,23 +245,23 @@ namespace GladiusII_Origin
                 }
                 else
                 {
-                    int iTemp = 0;
+                    int iDistance = 0;
                     if (RBtnDistance_Low.IsChecked == true)
                     {
-                        iTemp = 0;
+                        iDistance = 0;
                     }
                     else if (RBtnDistance_Middle.IsChecked == true)
                     {
-                        iTemp = 1;
+                        iDistance = 1;
                     }
                     else if (RBtnDistance_High.IsChecked == true)
                     {
-                        iTemp = 2;
+                        iDistance = 2;
                     }
                     // The manual path reads the distance on a worker thread, so it is copied to a
                     // field first. This keeps the worker from touching WPF controls, which belong
                     // to the UI thread.
-                    m_iDistance = iTemp;
+                    m_iDistance = iDistance;
 
                     if (RBtnPresetSurfaces.IsChecked == true)
                     {
@@ -270,35 +270,35 @@ namespace GladiusII_Origin
                             // Inverse of the LoadSettings table: row 0 sends code 7, row 1 sends
                             // 8, and rows 2 to 7 send codes 0 to 5. For example, "Cloth mousepad"
                             // (row 4) sends surface code 2.
-                            Protocol.getInstance().SetCalibration(0, 7, iTemp);
+                            Protocol.getInstance().SetCalibration(0, 7, iDistance);
                         }
                         else if (LvPresetSurface.SelectedIndex == 1)
                         {
-                            Protocol.getInstance().SetCalibration(0, 8, iTemp);
+                            Protocol.getInstance().SetCalibration(0, 8, iDistance);
                         }
                         else if (LvPresetSurface.SelectedIndex == 2)
                         {
-                            Protocol.getInstance().SetCalibration(0, 0, iTemp);
+                            Protocol.getInstance().SetCalibration(0, 0, iDistance);
                         }
                         else if (LvPresetSurface.SelectedIndex == 3)
                         {
-                            Protocol.getInstance().SetCalibration(0, 1, iTemp);
+                            Protocol.getInstance().SetCalibration(0, 1, iDistance);
                         }
                         else if (LvPresetSurface.SelectedIndex == 4)
                         {
-                            Protocol.getInstance().SetCalibration(0, 2, iTemp);
+                            Protocol.getInstance().SetCalibration(0, 2, iDistance);
                         }
                         else if (LvPresetSurface.SelectedIndex == 5)
                         {
-                            Protocol.getInstance().SetCalibration(0, 3, iTemp);
+                            Protocol.getInstance().SetCalibration(0, 3, iDistance);
                         }
                         else if (LvPresetSurface.SelectedIndex == 6)
                         {
-                            Protocol.getInstance().SetCalibration(0, 4, iTemp);
+                            Protocol.getInstance().SetCalibration(0, 4, iDistance);
                         }
                         else if (LvPresetSurface.SelectedIndex == 7)
                         {
-                            Protocol.getInstance().SetCalibration(0, 5, iTemp);
+                            Protocol.getInstance().SetCalibration(0, 5, iDistance);
                         }
                         // The preset path saves and hides the animation synchronously on the UI
                         // thread. If no row is selected, the profile is saved without a new
@@ -311,8 +311,8 @@ namespace GladiusII_Origin
                         // Manual calibration runs off the UI thread. The dispatcher can then keep
                         // running the busy animation while the device call is made. The animation
                         // is hidden by the thread when it finishes, not here.
-                        Thread th1 = new Thread(new ThreadStart(this.SetCalibrationThreadProc));
-                        th1.Start();
+                        Thread thCalibration = new Thread(new ThreadStart(this.SetCalibrationThreadProc));
+                        thCalibration.Start();
                     }
                 }
             }
