@@ -19,7 +19,7 @@ namespace GladiusII_Origin
                 InitializeComponent();
                 // The last constructed control becomes the instance returned by getInstance.
                 m_instance = this;
-                this.IsVisibleChanged += _IsVisibleChanged;
+                this.IsVisibleChanged += Calibration_VisibleChanged;
                 // Save starts disabled. Only user edits or the DEFAULT button enable it.
                 BtnSave.IsEnabled = false;
             }
@@ -112,7 +112,7 @@ namespace GladiusII_Origin
             CreatePresetSurfaceList();
         }
 
-        private void _IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void Calibration_VisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             try
             {
