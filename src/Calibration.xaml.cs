@@ -353,14 +353,14 @@ namespace GladiusII_Origin
         {
             try
             {
-                if ((Button)sender == BtnDefault)
+                if (sender == BtnDefault)
                 {
                     // Save is enabled before the defaults are applied, so the defaults can be
                     // written even if no handler fires.
                     BtnSave.IsEnabled = true;                    
                     LoadDefaultUI();
                 }
-                else if ((Button)sender == BtnSave)
+                else if (sender == BtnSave)
                 {
                     // The animation is shown before SaveChanged. Every branch of SaveChanged is
                     // responsible for hiding it, directly or through the worker thread.
@@ -524,18 +524,15 @@ namespace GladiusII_Origin
                 // here, and then whichever button is now checked decides the image.
                 if (RBtnDistance_Low.IsChecked == true)
                 {
-                    System.Windows.Media.Imaging.BitmapImage imgBitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://siteoforigin:,,,/Resource_GladiusII_Origin/Image/lift_off_distance_1.png"));
-                    ImgLiftOffDistance.Source = imgBitmap;
+                    ImgLiftOffDistance.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://siteoforigin:,,,/Resource_GladiusII_Origin/Image/lift_off_distance_1.png"));
                 }
                 else if (RBtnDistance_Middle.IsChecked == true)
                 {
-                    System.Windows.Media.Imaging.BitmapImage imgBitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://siteoforigin:,,,/Resource_GladiusII_Origin/Image/lift_off_distance_2.png"));
-                    ImgLiftOffDistance.Source = imgBitmap;
+                    ImgLiftOffDistance.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://siteoforigin:,,,/Resource_GladiusII_Origin/Image/lift_off_distance_2.png"));
                 }
                 else if (RBtnDistance_High.IsChecked == true)
                 {
-                    System.Windows.Media.Imaging.BitmapImage imgBitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://siteoforigin:,,,/Resource_GladiusII_Origin/Image/lift_off_distance_3.png"));
-                    ImgLiftOffDistance.Source = imgBitmap;
+                    ImgLiftOffDistance.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://siteoforigin:,,,/Resource_GladiusII_Origin/Image/lift_off_distance_3.png"));
                 }
             }
             catch (Exception ex)
